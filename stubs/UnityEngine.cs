@@ -18,7 +18,7 @@ namespace UnityEngine {
 		public float x, y, z;
 		public Vector3(float x, float y, float z) { this.x = x; this.y = y; this.z = z; }
 		public static Vector3 forward => new Vector3(0, 0, 1);
-		public Vector3 normalized => N.Vector3.Normalize(this);
+		public Vector3 normalized => Dot(this, this) > 0 ? N.Vector3.Normalize(this) : this;
 		public static float Distance(Vector3 a, Vector3 b) => N.Vector3.Distance(a, b);
 		public static float Dot(Vector3 a, Vector3 b) => N.Vector3.Dot(a, b);
 		public static Vector3 operator +(Vector3 a, Vector3 b) => N.Vector3.Add(a, b);
