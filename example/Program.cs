@@ -80,9 +80,11 @@ public static class Program {
 		}
 	}
 
+	static List<Component> Scripts() => Scene.objects.SelectMany(o => o.components).ToList();
+
 	public static void Run(string command) {
 		var words = command.Split('=', ' ');
-		var scripts = Scene.objects.SelectMany(o => o.components).ToList();
+		var scripts = Scripts();
 		if (float.TryParse(command, NumberStyles.Float, CultureInfo.InvariantCulture, out var seconds)) {
 			for (int i = 0; i < Math.Round(seconds / .02f); i++) {
 				Scene.Frame();
@@ -110,9 +112,8 @@ public static class Program {
 	}
 
 	static string Status() {
-		var scripts = Scene.objects.SelectMany(o => o.components);
-		var master = scripts.OfType<GameMaster>().FirstOrDefault();
-		var enemy = scripts.OfType<EnemyAINavMesh>().FirstOrDefault();
+		var master = Scripts().OfType<GameMaster>().FirstOrDefault();
+		var enemy = Scripts().OfType<EnemyAINavMesh>().FirstOrDefault();
 		return $"[{Application.scenes[Application.loadedLevel]}] timeScale {Time.timeScale} | "
 			+ string.Join(" ", Scene.objects.Where(o => o.activeSelf).Select(o => o.name))
 			+ (master != null ? $" | health {master.totalHealthBarLength}" : "")
