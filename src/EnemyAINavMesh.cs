@@ -83,6 +83,7 @@ public class EnemyAINavMesh : MonoBehaviour {
 						currentWayPoint = 0;
 					}
 				}
+				GetComponent<NavMeshAgent>().Stop();
 				walk();
 				this.GetComponent<Animation>().CrossFade("WalkForward");
 			}

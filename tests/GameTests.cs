@@ -106,6 +106,8 @@ public class GameTests {
 		var agent = enemy.GetComponent<NavMeshAgent>();
 		Assert.Equal("RunForward", enemy.GetComponent<Animation>().current);
 		Assert.True(!agent.isStopped && agent.destination.Equals(Named("Player").transform.position));
+		Run("walk -9", "0.02");
+		Assert.True(agent.isStopped);
 	}
 
 	[Fact]
