@@ -23,7 +23,7 @@ public class FunctionScript : MonoBehaviour {
 	// Update is called once per frame
 	void Update () {
 		// The GameMaster bar length is both the health value and the sprite width in pixels.
-		healthPower = gameMaster.GetComponent<GameMaster>().totalHealthBarLength;
+		healthPower = gameMaster.totalHealthBarLength;
 		healthBar.GetComponent<UISprite>().width = healthPower;
 		if(Input.GetKeyDown(KeyCode.Escape)){
 			isPause = true;
